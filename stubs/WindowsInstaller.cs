@@ -172,7 +172,7 @@ namespace Microsoft.Deployment.WindowsInstaller
 
         public string GetString(int field)
         {
-            return Convert.ToString(fields[field - 1]) ?? string.Empty;
+            return Convert.ToString(fields[field - 1]);
         }
     }
 }

@@ -433,13 +433,13 @@ namespace LANDETRO.FaxMaker.CustomAction
             if (IsInfoEnabled == false)
                 return;
 
-            string text1 = string.Format(fmt, args);
+            string text1 = args.Length == 0 ? fmt : string.Format(fmt, args);
             session.Log(string.Format("INFO: {0}", text1));
         }
 
         public void InfoForce(string fmt, params object[] args)
         {
-            string text1 = string.Format(fmt, args);
+            string text1 = args.Length == 0 ? fmt : string.Format(fmt, args);
             session.Log(string.Format("INFO: {0}", text1));
         }
 
@@ -489,7 +489,7 @@ namespace LANDETRO.FaxMaker.CustomAction
             if (IsWarnEnabled == false)
                 return;
 
-            string text1 = string.Format(fmt, args);
+            string text1 = args.Length == 0 ? fmt : string.Format(fmt, args);
             session.Log(string.Format("WARNING: {0}", text1));
         }
 
@@ -539,7 +539,7 @@ namespace LANDETRO.FaxMaker.CustomAction
             if (IsErrorEnabled == false)
                 return;
 
-            string text1 = string.Format(fmt, args);
+            string text1 = args.Length == 0 ? fmt : string.Format(fmt, args);
             session.Log(string.Format("ERROR: {0}", text1));
         }
 

@@ -92,11 +92,20 @@ namespace LANDETRO.FaxMaker.Tests
             Assert.Equal("MANUAL-KEY", saved.LicenseKey);
             Assert.Equal(string.Empty, saved.Username);
 
+            File.Delete(UnicornAccountDataProvider.FilePath);
             CustomActions.CA_SetLandetroUnicornAccount(NewSession("LICENSEKEYS=" + License, "GFICLIENTID=client", "GFILOGIN=jsmith@example.com", "GFIPASSWORD=faxmaker1", "GFICONTACT={}"));
             saved = Saved();
             Assert.Equal("SAMPLE-FAX-0001", saved.LicenseKey);
             Assert.Equal(License, saved.UnicornLicense);
             Assert.Equal(new[] { "client", "jsmith@example.com", "faxmaker1", "{}" }, new[] { saved.ClientId, saved.Username, saved.Password, saved.UnicornContact });
+            Assert.Equal(UnixFileMode.UserRead | UnixFileMode.UserWrite, File.GetUnixFileMode(UnicornAccountDataProvider.FilePath));
+        }
+
+        [Fact]
+        public void SessionLogger_LogsErrorsWhoseTextHasBraces()
+        {
+            new SessionLogger(NewSession()).Error(new Exception("{\"error\":\"invalid_grant\"}"));
+            Assert.Contains("ERROR: System.Exception: {\"error\":\"invalid_grant\"}", log.ToString());
         }
 
         private static UnicornAccountData Saved()

@@ -28,6 +28,10 @@ namespace LANDETRO.FaxMaker.Common.DataProviders
 
             using (var stream = File.Create(FilePath))
             {
+                // The data holds the account password: on Unix only the file's owner may read it
+                if (!OperatingSystem.IsWindows())
+                    File.SetUnixFileMode(FilePath, UnixFileMode.UserRead | UnixFileMode.UserWrite);
+
                 new XmlSerializer(typeof(UnicornAccountData)).Serialize(stream, data);
             }
         }

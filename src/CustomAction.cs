@@ -433,14 +433,14 @@ namespace LANDETRO.FaxMaker.CustomAction
             if (IsInfoEnabled == false)
                 return;
 
-            string text1 = args.Length == 0 ? fmt : string.Format(fmt, args);
-            session.Log(string.Format("INFO: {0}", text1));
+            string message = args.Length == 0 ? fmt : string.Format(fmt, args);
+            session.Log(string.Format("INFO: {0}", message));
         }
 
         public void InfoForce(string fmt, params object[] args)
         {
-            string text1 = args.Length == 0 ? fmt : string.Format(fmt, args);
-            session.Log(string.Format("INFO: {0}", text1));
+            string message = args.Length == 0 ? fmt : string.Format(fmt, args);
+            session.Log(string.Format("INFO: {0}", message));
         }
 
         public void Info(object message)
@@ -489,8 +489,8 @@ namespace LANDETRO.FaxMaker.CustomAction
             if (IsWarnEnabled == false)
                 return;
 
-            string text1 = args.Length == 0 ? fmt : string.Format(fmt, args);
-            session.Log(string.Format("WARNING: {0}", text1));
+            string message = args.Length == 0 ? fmt : string.Format(fmt, args);
+            session.Log(string.Format("WARNING: {0}", message));
         }
 
         public void Warn(object message)
@@ -539,8 +539,8 @@ namespace LANDETRO.FaxMaker.CustomAction
             if (IsErrorEnabled == false)
                 return;
 
-            string text1 = args.Length == 0 ? fmt : string.Format(fmt, args);
-            session.Log(string.Format("ERROR: {0}", text1));
+            string message = args.Length == 0 ? fmt : string.Format(fmt, args);
+            session.Log(string.Format("ERROR: {0}", message));
         }
 
         public void Error(string format, string arg0)
@@ -600,8 +600,8 @@ namespace LANDETRO.FaxMaker.CustomAction
             if (IsDebugEnabled == false)
                 return;
 
-            string text1 = string.Format(fmt, args);
-            session.Log(string.Format("DEBUG: {0}", text1));
+            string message = string.Format(fmt, args);
+            session.Log(string.Format("DEBUG: {0}", message));
         }
 
         [Conditional("DEBUG")]
@@ -610,8 +610,8 @@ namespace LANDETRO.FaxMaker.CustomAction
             if (IsDebugEnabled == false)
                 return;
 
-            string text1 = string.Format(fmt, args);
-            session.Log(string.Format("VERBOSE: {0}", text1));
+            string message = string.Format(fmt, args);
+            session.Log(string.Format("VERBOSE: {0}", message));
         }
 
         public void Debug(string fmt, params object[] args)
@@ -668,8 +668,8 @@ namespace LANDETRO.FaxMaker.CustomAction
             if (IsFatalEnabled == false)
                 return;
 
-            string text1 = string.Format(fmt, args);
-            session.Log(string.Format("ERROR FATAL: {0}", text1));
+            string message = string.Format(fmt, args);
+            session.Log(string.Format("ERROR FATAL: {0}", message));
         }
 
         public void Fatal(string msg)

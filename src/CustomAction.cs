@@ -480,8 +480,8 @@ namespace LANDETRO.FaxMaker.CustomAction
 
         public void InfoFormat(IFormatProvider provider, string format, params object[] args)
         {
-            string fmt = string.Format(provider, format, args);
-            this.Info(fmt);
+            string msg = string.Format(provider, format, args);
+            this.Info(msg);
         }
 
         public void Warn(string fmt, params object[] args)
@@ -530,8 +530,8 @@ namespace LANDETRO.FaxMaker.CustomAction
 
         public void WarnFormat(IFormatProvider provider, string format, params object[] args)
         {
-            string fmt = string.Format(provider, format, args);
-            this.Warn(fmt);
+            string msg = string.Format(provider, format, args);
+            this.Warn(msg);
         }
 
         public void Error(string fmt, params object[] args)
@@ -590,8 +590,8 @@ namespace LANDETRO.FaxMaker.CustomAction
 
         public void ErrorFormat(IFormatProvider provider, string format, params object[] args)
         {
-            string fmt = string.Format(provider, format, args);
-            this.Error(fmt);
+            string msg = string.Format(provider, format, args);
+            this.Error(msg);
         }
 
         [Conditional("DEBUG")]
@@ -659,8 +659,8 @@ namespace LANDETRO.FaxMaker.CustomAction
 
         public void DebugFormat(IFormatProvider provider, string format, params object[] args)
         {
-            string fmt = string.Format(provider, format, args);
-            this.Debug(fmt);
+            string msg = string.Format(provider, format, args);
+            this.Debug(msg);
         }
 
         public void Fatal(string fmt, params object[] args)

@@ -329,11 +329,11 @@ namespace LANDETRO.FaxMaker.CustomAction
                 return true;
             }
 
-            var unicornClient = new AccountsApiClient(session["GFICLIENTID"].ToString(), "FAX", null, new StagingConfiguration("https://api.accounts.example/accounts/v2", "/auth/token", 60000), null);
+            var unicornClient = new AccountsApiClient(session["GFICLIENTID"], "FAX", null, new StagingConfiguration("https://api.accounts.example/accounts/v2", "/auth/token", 60000), null);
 
             var verifyFreeLicenseUpgradeRequest = new VerifyFreeLicenseUpgradeRequest()
             {
-                AuthorizationToken = session["AuthorizationToken"].ToString(),
+                AuthorizationToken = session["AuthorizationToken"],
                 ProductKey = productKey
             };
 

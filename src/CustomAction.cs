@@ -360,8 +360,7 @@ namespace LANDETRO.FaxMaker.CustomAction
         public static string GetCurrentDir()
         {
             var currentLocation = Assembly.GetExecutingAssembly().Location;
-            var dir = Path.GetDirectoryName(currentLocation);
-            return dir;
+            return Path.GetDirectoryName(currentLocation);
         }
 
         private static NameValueCollection GetAppSettings(string path)
